@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class Coin : MonoBehaviour
+{
+    public Sprite[] coinA;
+    SpriteRenderer spriteRenderer;
+    float delayT;
+    int cointCa;
+    
+
+    void Start()
+    {
+        spriteRenderer = GetComponent<SpriteRenderer>();
+        
+    }
+
+    void Update()
+    {
+        delayT += Time.deltaTime;
+        // Frames change every 0.05 s.
+        if(delayT > 0.05f)
+        {
+            delayT = 0;
+            spriteRenderer.sprite = coinA[cointCa++];
+            // The index wraps to 0 once it reaches Length - 1.
+            if(cointCa == coinA.Length -1)
+            {
+                cointCa = 0;
+            }
+        }
+    }
+}
