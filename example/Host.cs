@@ -34,10 +34,9 @@ public static class Host
         var words = command.Trim().Split(' ', 2);
         var rest = words.Length > 1 ? words[1] : "";
         var frames = int.TryParse(rest, out var n) ? n : 1;
-        var button = GameObject.Find(rest)?.GetComponent<Button>();
         if (words[0] == "jump") Input.buttonsDown.Add("Jump");
         if (words[0] == "esc") Input.keysDown.Add(KeyCode.Escape);
-        if (words[0] == "click" && button != null && button.interactable) button.onClick();
+        if (words[0] == "click" && GameObject.Find(rest)?.GetComponent<Button>() is { interactable: true } button) button.onClick();
         if (words[0] == "look") return string.Join("\n", Object.FindObjectsOfType<SpriteRenderer>().Select(Look).Append(Status()));
         Input.axes["Horizontal"] = words[0] == "right" ? 1 : words[0] == "left" ? -1 : 0;
         for (int i = 0; i < frames && !Application.quitRequested; i++)
