@@ -4,12 +4,11 @@ public class Bullet : MonoBehaviour
 {
 
     Rigidbody2D physics;
-    Mace enemyM;
+    public Mace enemyM;
     void Start()
     {
-        enemyM = GameObject.FindGameObjectWithTag("mace").GetComponent<Mace>();
         physics = GetComponent<Rigidbody2D>();
-        // Pushes once toward the player, aiming from the first object tagged mace; removed after
+        // Pushes once toward the player, aiming from the mace that fired it; removed after
         // two seconds.
         physics.AddForce(enemyM.setDirection() * 1000);
         Destroy(gameObject, 2f);

@@ -22,8 +22,8 @@ public class Coin : MonoBehaviour
         {
             delayT = 0;
             spriteRenderer.sprite = coinA[cointCa++];
-            // The index wraps to 0 once it reaches Length - 1.
-            if(cointCa == coinA.Length -1)
+            // The index wraps to 0 once it reaches Length.
+            if(cointCa == coinA.Length)
             {
                 cointCa = 0;
             }

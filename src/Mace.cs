@@ -88,7 +88,7 @@ public class Mace : MonoBehaviour
         {
             bulletAu.Play();
             bulletRate = 0;
-            Instantiate(bullet, transform.position, Quaternion.identity);
+            Instantiate(bullet, transform.position, Quaternion.identity).GetComponent<Bullet>().enemyM = this;
         }
     }
     

@@ -135,10 +135,10 @@ public class Player : MonoBehaviour
          if(col.tag == "chest")
         {
             effectsA[5].Play();
-            chest.GetComponent<Collider2D>().enabled = false;
+            col.GetComponent<Collider2D>().enabled = false;
             // A chest restores full health; its collider is turned off so it heals only once.
             health = 100;
-            chest.GetComponent<Chest>().enabled = true;
+            col.GetComponent<Chest>().enabled = true;
             Destroy(col.gameObject, 3.5f);
         }
         if(col.tag == "coin")

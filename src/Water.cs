@@ -19,8 +19,8 @@ public class Water : MonoBehaviour
         {
             spriteRenderer.sprite = waterA[waterCa++];
             delayTime = 0;
-            // The index wraps to 0 once it reaches Length - 1.
-            if(waterCa == waterA.Length -1)
+            // The index wraps to 0 once it reaches Length.
+            if(waterCa == waterA.Length)
             {
                 waterCa = 0;
             }

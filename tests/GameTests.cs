@@ -112,7 +112,9 @@ public class GameTests
     [Fact]
     public void ChestHealsOnceOpensAndIsGoneAfterThreeAndAHalfSeconds()
     {
-        Assert.Matches("HEALTH 100 .*chest", Run("click play", "right 90", "jump", "right 40", "wait 30"));
+        Run("click play");
+        Object.Instantiate(Find("chest").gameObject, new Vector3(2, 0.5f), default);
+        Assert.Matches("HEALTH 100 .*chest", Do("right 90", "jump", "right 40", "wait 30"));
         Assert.Contains("HEALTH 90", Do("left 20"));
         Assert.Contains("HEALTH 90", Do("right 20"));
         var chest = Find("chest").GetComponent<SpriteRenderer>();
@@ -124,7 +126,7 @@ public class GameTests
     public void WaterKillsAndTheDeathScreenFadesInBeforeTheMenu()
     {
         Run("click play", "left 70");
-        Assert.StartsWith("water ", Find("water").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Contains("water 3", Frames(16, () => Find("water").GetComponent<SpriteRenderer>().sprite.name));
         var lines = Enumerable.Range(0, 300).Select(_ => Do("wait 1")).ToList();
         int gameOver = lines.FindIndex(l => l.Contains("GAME OVER"));
         Assert.Matches(@"^Level 1 \| player [^|]+\| GAME OVER \| death screen 0\.6\d \| time x0\.3$", lines[gameOver]);
@@ -176,12 +178,13 @@ public class GameTests
     {
         Run("click play");
         Put(22);
+        Object.Instantiate(Find("mace").gameObject, new Vector3(24, 2), default);
+        Find("mace").position = new Vector3(24, -100);
         WaitFor("fire");
-        var bullet = GameObject.FindGameObjectWithTag("bullet");
         Assert.EndsWith("HEALTH 99 | COIN  0 | sounds: bullet", Do("wait 30"));
         Assert.Null(GameObject.FindGameObjectWithTag("bullet"));
         WaitFor("fire");
-        bullet = GameObject.FindGameObjectWithTag("bullet");
+        var bullet = GameObject.FindGameObjectWithTag("bullet");
         Put(31);
         Assert.InRange(Frames(130, () => GameObject.FindGameObjectWithTag("bullet") == bullet).Count(shown => shown), 115, 125);
     }
