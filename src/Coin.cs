@@ -5,7 +5,7 @@ public class Coin : MonoBehaviour
     public Sprite[] coinA;
     SpriteRenderer spriteRenderer;
     float delayT;
-    int cointCa;
+    int coinCa;
     
 
     void Start()
@@ -21,11 +21,11 @@ public class Coin : MonoBehaviour
         if(delayT > 0.05f)
         {
             delayT = 0;
-            spriteRenderer.sprite = coinA[cointCa++];
+            spriteRenderer.sprite = coinA[coinCa++];
             // The index wraps to 0 once it reaches Length.
-            if(cointCa == coinA.Length)
+            if(coinCa == coinA.Length)
             {
-                cointCa = 0;
+                coinCa = 0;
             }
         }
     }
