@@ -30,7 +30,7 @@ public class Mace : MonoBehaviour
             // index 0.
             pointsA[i] = transform.GetChild(0).gameObject;
             // Detached waypoints keep their world positions while the mace moves.
-            transform.GetChild(0).transform.SetParent(transform.parent);
+            transform.GetChild(0).SetParent(transform.parent);
             
         }
         

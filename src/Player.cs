@@ -41,8 +41,8 @@ public class Player : MonoBehaviour
         // The camera keeps this offset from the player for the whole level.
         cameraFirstP = mainCamera.transform.position - transform.position;
         chest = GameObject.FindGameObjectWithTag("chest");
-        runP.gameObject.SetActive(false);
-        exitP.gameObject.SetActive(false);
+        runP.SetActive(false);
+        exitP.SetActive(false);
         
     }
 
@@ -231,14 +231,14 @@ public class Player : MonoBehaviour
     {
         if(Input.GetKeyDown(KeyCode.Escape) && Time.timeScale == 1)
         {
-            runP.gameObject.SetActive(true);
-            exitP.gameObject.SetActive(true);
+            runP.SetActive(true);
+            exitP.SetActive(true);
             Time.timeScale = 0;
         }
         else if (Input.GetKeyDown(KeyCode.Escape) && Time.deltaTime == 0)
         {
-            runP.gameObject.SetActive(false);
-            exitP.gameObject.SetActive(false);
+            runP.SetActive(false);
+            exitP.SetActive(false);
             Time.timeScale = 1;
         }
         
