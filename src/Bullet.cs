@@ -10,7 +10,7 @@ public class Bullet : MonoBehaviour
         physics = GetComponent<Rigidbody2D>();
         // Pushes once toward the player, aiming from the mace that fired it; removed after
         // two seconds.
-        physics.AddForce(enemyM.setDirection() * 1000);
+        physics.AddForce(enemyM.getDirection() * 1000);
         Destroy(gameObject, 2f);
        
     }

@@ -9,7 +9,7 @@ public class Mace : MonoBehaviour
     RaycastHit2D ray;
     bool moveCo;
 
-    Vector3 distance;
+    Vector3 direction;
     float speed = 4, bulletRate;
     int pointsCa, distanceCa;
 
@@ -51,12 +51,12 @@ public class Mace : MonoBehaviour
         // The direction is cached once per leg, so travel is a straight line toward the target.
         if(distanceCo)
         {
-            distance = (pointsA[distanceCa].transform.position - transform.position).normalized;
+            direction = (pointsA[distanceCa].transform.position - transform.position).normalized;
             distanceCo = false;
         }
 
         float stopM = Vector3.Distance(transform.position, pointsA[distanceCa].transform.position);
-        transform.position += distance * Time.deltaTime * speed;
+        transform.position += direction * Time.deltaTime * speed;
 
         // Reaching within 0.2 units of the target counts as arrival and picks the next waypoint.
         if(stopM < 0.2f)
@@ -95,7 +95,7 @@ public class Mace : MonoBehaviour
     /// <summary>
     /// Bullets use this as their launch direction.
     /// </summary>
-    public Vector2 setDirection()
+    public Vector2 getDirection()
     {
         Vector2 d = (player.transform.position - transform.position).normalized;
         return d;

@@ -6,7 +6,7 @@ public class Saw : MonoBehaviour
      bool distanceCo = true;
      bool moveCo = true;
      Rigidbody2D physics;
-     Vector3 distance;
+     Vector3 direction;
     int distanceCa;
      int pointsCa;
     GameObject[] pointsA;
@@ -36,13 +36,13 @@ public class Saw : MonoBehaviour
         if (distanceCo)
         {
             // The direction is fixed per leg and recomputed after each arrival.
-            distance = (pointsA[distanceCa].transform.position - transform.position).normalized;
+            direction = (pointsA[distanceCa].transform.position - transform.position).normalized;
             distanceCo = false;
         }
 
         float stopM = Vector3.Distance(transform.position, pointsA[distanceCa].transform.position);
         // Moves at 5 units per second.
-        transform.position += distance * Time.deltaTime * 5;
+        transform.position += direction * Time.deltaTime * 5;
 
         // Within 0.2 units the saw bounces between the first and last waypoints.
         if (stopM < 0.2f)
