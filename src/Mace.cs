@@ -97,16 +97,14 @@ public class Mace : MonoBehaviour
     /// </summary>
     public Vector2 getDirection()
     {
-        Vector2 d = (player.transform.position - transform.position).normalized;
-        return d;
+        return (player.transform.position - transform.position).normalized;
     }
     void watchM()
     {
         float distance = Vector3.Distance(transform.position, player.transform.position);
-        Vector3 d = (player.transform.position - transform.position);
         // The first hit on layerM decides visibility, so obstacles on that mask block the mace's
         // view of the player.
-        ray = Physics2D.Raycast(transform.position, d, 1000f, layerM);
+        ray = Physics2D.Raycast(transform.position, player.transform.position - transform.position, 1000f, layerM);
         Debug.DrawLine(transform.position, ray.point, Color.magenta);
         if (ray.collider.tag == "Player")
         {
